@@ -1,0 +1,5 @@
+using Volo.Abp.Modularity;
+
+namespace AbpExt.BranchAuthority.Abstractions;
+
+public class AbpExtBranchAuthorityAbstractionsModule : AbpModule;

@@ -1,0 +1,3 @@
+namespace AbpExt.BranchAuthority.Abstractions;
+
+public class AbpExtBranchAuthorityOptions;

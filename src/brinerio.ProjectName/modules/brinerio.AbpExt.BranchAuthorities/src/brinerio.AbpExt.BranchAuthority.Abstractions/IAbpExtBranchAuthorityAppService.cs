@@ -1,0 +1,22 @@
+using Volo.Abp.Application.Services;
+
+namespace AbpExt.BranchAuthority.Abstractions;
+
+public interface IAbpExtBranchAuthorityAppService : IApplicationService
+{
+    Task<FindAuthorityBranchResultDto> FindAuthorityBranchByNameAsync(string name);
+
+    Task<FindAuthorityBranchResultDto> FindAuthorityBranchByIdAsync(Guid id);
+
+    Task<FindAuthorityBranchResultDto> FindDefaultUserBranchAsync(Guid userId);
+
+    Task<string[]> GetUserBranchRolesAsync(Guid userId, Guid branchId);
+
+    Task<Dictionary<Guid, string>> GetUserAuthorityBranchConfigurationsAsync(Guid userId);
+
+    Task<IReadOnlyList<BranchAuthorityConfiguration>> GetListAsync(bool includeDetails);
+
+    Task<List<AuthorityBranchPermissionUserDto>> GetPermissionUsersAsync(Guid branchId, string permissionName, string filter, int maxResultCount);
+
+    Task<List<Guid>> FilterPermissionUsersAsync(Guid branchId, string permissionName, Guid[] userIds);
+}
