@@ -106,7 +106,7 @@ public class MvcRemoteBranchAuthorityStore : IBranchAuthorityStore, ITransientDe
 
         if (configurationCacheItem?.Value == null)
         {
-            var findResult = await BranchAuthorityAppService.FindAuthorityBranchByNameAsync(normalizedName);
+            await BranchAuthorityAppService.FindAuthorityBranchByNameAsync(normalizedName);
             configurationCacheItem = await Cache.GetAsync(cacheKey);
         }
 
