@@ -72,14 +72,14 @@ public class MvcRemoteBranchAuthorityStore : IBranchAuthorityStore, ITransientDe
     public ILogger<MvcRemoteBranchAuthorityStore> Logger { get; set; }
 
     public MvcRemoteBranchAuthorityStore(
-        AbpExtBranchAuthorityClientProxy branchAuthorityStore,
+        AbpExtBranchAuthorityClientProxy branchAuthorityAppService,
         IHttpContextAccessor httpContextAccessor,
         IDistributedCache<BranchAuthorityConfigurationCacheItem> cache,
         IOptions<AbpAspNetCoreMvcClientCacheOptions> options,
         IOptions<AbpExtBranchAuthorityOptions> branchAuthorityOptions,
         ICancellationTokenProvider cancellationTokenProvider)
     {
-        BranchAuthorityAppService = branchAuthorityStore;
+        BranchAuthorityAppService = branchAuthorityAppService;
         HttpContextAccessor = httpContextAccessor;
         Cache = cache;
         Options = options.Value;
